@@ -61,6 +61,7 @@ namespace MyGDocsAddIn
             {
                 Login(this, cred);
             }
+            isLogggedIn = true;
         }
 
         public override void DoDownloadDocument(DownloadInfo info)
@@ -281,10 +282,10 @@ namespace MyGDocsAddIn
             string role = null;
             switch (perm)
             {
-                case ILocalView.Permission.READ:
+                case ILocalView.Permission.Read:
                     role = "reader";
                     break;
-                case ILocalView.Permission.WRITE:
+                case ILocalView.Permission.Edit:
                     role = "writer";
                     break;
             }
