@@ -30,18 +30,26 @@ static class Env
 
     public static string NewPath(string extension) => Path.Combine(Dir, Guid.NewGuid().ToString("N").Substring(0, 8) + extension);
 
+    public static string NewFile(string extension, string text)
+    {
+        string path = NewPath(extension);
+        File.WriteAllText(path, text);
+        return path;
+    }
+
     public static DocumentsRequest Documents(string user) => new DocumentsRequest(new RequestSettings("tests", user, "secret"));
 
     public static void AddContact(string user, string name) =>
         new ContactsRequest(new RequestSettings("tests", user, "secret")).Insert(new Contact { Title = name, Email = name.ToLower() + "@example.com" });
 
-    /// <summary>Puts a folder of the user into the service, as its own site would; returns its id.</summary>
-    public static string AddFolder(string user, string title)
+    /// <summary>Puts a folder of the user, holding the documents, into the service, as its own site would.</summary>
+    public static void AddFolder(string user, string title, params string[] documents)
     {
-        string id = Guid.NewGuid().ToString("N");
-        Directory.CreateDirectory(Path.Combine(Dir, "service", "docs", id));
-        File.WriteAllLines(Path.Combine(Dir, "service", "docs", id, "entry"), new[] { "title=" + title, "type=Folder", "owner=" + user, "etag=1" });
-        return id;
+        string id = Guid.NewGuid().ToString("N"), docs = Path.Combine(Dir, "service", "docs");
+        Directory.CreateDirectory(Path.Combine(docs, id));
+        File.WriteAllLines(Path.Combine(docs, id, "entry"), new[] { "title=" + title, "type=Folder", "owner=" + user, "etag=1" });
+        foreach (string document in documents)
+            File.AppendAllLines(Path.Combine(docs, document, "entry"), new[] { "folder=" + id });
     }
 
     /// <summary>Another client replaces the document's content in the service.</summary>

@@ -75,20 +75,13 @@ public class ExcelAddInTests : IClassFixture<ExcelHost>
         string user = Env.NewUser();
         InCloud(user, "x");
         Env.AddFolder(user, "Reports");
-        Env.Documents(user).Upload(WordFile(), "Letter.doc");
+        Env.Documents(user).Upload(Env.NewFile(".doc", "letter"), "Letter.doc");
         Env.AddContact(user, "Ann");
         m_Proxy.DoUILogin();
         Env.Until(() => m_Proxy.TreeNodesCount() == 2 && m_Proxy.ContactItemsCount() == 1);
         Assert.Equal(3, m_Proxy.GetDocumentsCount());
         Assert.Equal(1, m_Proxy.GetContactsCount());
         Assert.Equal("Ann (ann@example.com)", Pane.ContactListBox.Items[0]);
-    }
-
-    static string WordFile()
-    {
-        string path = Env.NewPath(".doc");
-        File.WriteAllText(path, "letter");
-        return path;
     }
 
     [Fact]
