@@ -28,8 +28,6 @@ namespace Microsoft.Office.Interop.Excel
         internal readonly List<Workbook> m_List = new List<Workbook>();
         internal Workbooks(Application app) { m_App = app; }
 
-        public int Count => m_List.Count;
-
         /// <summary>Enumerates a copy, so a loop may close workbooks.</summary>
         public IEnumerator GetEnumerator() => m_List.ToList().GetEnumerator();
 
@@ -111,13 +109,12 @@ namespace Microsoft.Office.Interop.Excel
         public void Activate() { m_App.ActiveWorkbook = this; }
     }
 
-    public class Sheets : IEnumerable
+    public class Sheets
     {
         readonly List<Worksheet> m_List = new List<Worksheet>();
 
         public int Count => m_List.Count;
         public object this[object index] => m_List[(int)index - 1];
-        public IEnumerator GetEnumerator() => m_List.GetEnumerator();
 
         public object Add(object Before = null, object After = null, object Count = null, object Type = null)
         {
@@ -163,11 +160,7 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    public class Hyperlink
-    {
-        public Range Anchor { get; set; }
-        public string Address { get; set; }
-    }
+    public class Hyperlink { public string Address { get; set; } }
 
     public class Hyperlinks : List<Hyperlink>
     {
@@ -176,7 +169,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             var range = (Range)Anchor;
             range.Value2 = TextToDisplay as string ?? Address;
-            Add(new Hyperlink { Anchor = range, Address = Address });
+            Add(new Hyperlink { Address = Address });
             return this[Count - 1];
         }
     }

@@ -42,8 +42,6 @@ namespace Microsoft.Office.Interop.Word
         internal readonly List<Document> m_List = new List<Document>();
         internal Documents(Application app) { m_App = app; }
 
-        public int Count => m_List.Count;
-
         /// <summary>Enumerates a copy, so a loop may close documents.</summary>
         public IEnumerator GetEnumerator() => m_List.ToList().GetEnumerator();
 
