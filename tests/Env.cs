@@ -83,7 +83,8 @@ static class Env
             {
                 text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form)
                     + "\n" + string.Join("\n", All(form).Select(c => c.Text));
-                answer(form);
+                try { answer(form); }
+                catch { form.DialogResult = DialogResult.Cancel; throw; }
             }));
             return text;
         }

@@ -50,9 +50,11 @@ namespace Google.GData.Client
 
     public class InvalidCredentialsException : GDataRequestException { public InvalidCredentialsException(string message) : base(message) { } }
 
-    /// <summary>The service's folder.</summary>
+    /// <summary>The service's folder. Its users' requests hold Lock while they read or change it, one at a time.</summary>
     internal static class Store
     {
+        internal static readonly object Lock = new object();
+
         internal static string Dir => Environment.GetEnvironmentVariable("GDATA_SERVICE_DIR")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GDataService");
 
@@ -67,15 +69,21 @@ namespace Google.GData.Client
         internal static Dictionary<string, string> Read(string id)
         {
             string file = Path.Combine(DocDir(id), "entry");
-            if (!File.Exists(file))
-                throw new GDataRequestException("404 Not Found: " + id);
-            return File.ReadAllLines(file).Select(l => l.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+            lock (Lock)
+            {
+                if (!File.Exists(file))
+                    throw new GDataRequestException("404 Not Found: " + id);
+                return File.ReadAllLines(file).Select(l => l.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+            }
         }
 
         internal static void Write(string id, Dictionary<string, string> entry)
         {
-            Directory.CreateDirectory(DocDir(id));
-            File.WriteAllLines(Path.Combine(DocDir(id), "entry"), entry.Select(p => p.Key + "=" + p.Value));
+            lock (Lock)
+            {
+                Directory.CreateDirectory(DocDir(id));
+                File.WriteAllLines(Path.Combine(DocDir(id), "entry"), entry.Select(p => p.Key + "=" + p.Value));
+            }
         }
     }
 }
@@ -175,28 +183,37 @@ namespace Google.Documents
                 : ext.StartsWith(".xls") ? Document.DocumentType.Spreadsheet
                 : throw new ArgumentException("Unsupported file type: " + fileName);
             string id = Guid.NewGuid().ToString("N");
-            Store.Write(id, new Dictionary<string, string> { ["title"] = title, ["type"] = type.ToString(), ["owner"] = m_User, ["etag"] = id });
-            File.Copy(fileName, Path.Combine(Store.DocDir(id), "content"));
-            return Get(id);
+            lock (Store.Lock)
+            {
+                Store.Write(id, new Dictionary<string, string> { ["title"] = title, ["type"] = type.ToString(), ["owner"] = m_User, ["etag"] = id });
+                File.Copy(fileName, Path.Combine(Store.DocDir(id), "content"));
+                return Get(id);
+            }
         }
 
         /// <summary>Replaces the content; an entry whose etag is no longer the stored one is refused.</summary>
         public DocumentEntry Update(DocumentEntry entry, Stream content)
         {
-            var e = Store.Read(entry.ResourceId);
-            if (e["etag"] != entry.Etag)
-                throw new GDataRequestException("412 Precondition Failed: the document was changed since " + entry.Etag);
-            using (var file = File.Create(Path.Combine(Store.DocDir(entry.ResourceId), "content")))
-                content.CopyTo(file);
-            e["etag"] = Guid.NewGuid().ToString("N");
-            Store.Write(entry.ResourceId, e);
-            return Get(entry.ResourceId);
+            lock (Store.Lock)
+            {
+                var e = Store.Read(entry.ResourceId);
+                if (e["etag"] != entry.Etag)
+                    throw new GDataRequestException("412 Precondition Failed: the document was changed since " + entry.Etag);
+                using (var file = File.Create(Path.Combine(Store.DocDir(entry.ResourceId), "content")))
+                    content.CopyTo(file);
+                e["etag"] = Guid.NewGuid().ToString("N");
+                Store.Write(entry.ResourceId, e);
+                return Get(entry.ResourceId);
+            }
         }
 
         public Stream Download(Document document, Document.DownloadType type)
         {
-            Get(document.ResourceId);
-            return new MemoryStream(File.ReadAllBytes(Path.Combine(Store.DocDir(document.ResourceId), "content")));
+            lock (Store.Lock)
+            {
+                Get(document.ResourceId);
+                return new MemoryStream(File.ReadAllBytes(Path.Combine(Store.DocDir(document.ResourceId), "content")));
+            }
         }
 
         public AclFeed GetAcl(DocumentEntry entry)
@@ -209,9 +226,12 @@ namespace Google.Documents
 
         public void Insert(DocumentEntry entry, AclEntry acl)
         {
-            var e = Store.Read(entry.ResourceId);
-            e["acl:" + acl.Scope.Value] = acl.Role.Value;
-            Store.Write(entry.ResourceId, e);
+            lock (Store.Lock)
+            {
+                var e = Store.Read(entry.ResourceId);
+                e["acl:" + acl.Scope.Value] = acl.Role.Value;
+                Store.Write(entry.ResourceId, e);
+            }
         }
     }
 }
@@ -234,17 +254,24 @@ namespace Google.Contacts
 
         public ContactsRequest(RequestSettings settings) { m_File = Path.Combine(Store.Dir, "contacts", settings.User); }
 
-        public Feed<Contact> GetContacts() => new Feed<Contact>
+        public Feed<Contact> GetContacts()
         {
-            Entries = (File.Exists(m_File) ? File.ReadAllLines(m_File) : new string[0])
-                .Select(l => l.Split('\t')).Select(p => new Contact { Title = p[0], Email = p[1] }).ToList()
-        };
+            lock (Store.Lock)
+                return new Feed<Contact>
+                {
+                    Entries = (File.Exists(m_File) ? File.ReadAllLines(m_File) : new string[0])
+                        .Select(l => l.Split('\t')).Select(p => new Contact { Title = p[0], Email = p[1] }).ToList()
+                };
+        }
 
         public Contact Insert(Contact contact)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(m_File));
-            File.AppendAllLines(m_File, new[] { contact.Title + "\t" + contact.Email });
-            return contact;
+            lock (Store.Lock)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(m_File));
+                File.AppendAllLines(m_File, new[] { contact.Title + "\t" + contact.Email });
+                return contact;
+            }
         }
     }
 }

@@ -33,6 +33,7 @@ namespace UILibrary
         public TextBox m_ContactName = new TextBox();
         public TextBox m_ContactEmail = new TextBox();
         List<Contact> m_Contacts = new List<Contact>();
+        int m_DocumentsLoad, m_ContactsLoad;
         Action<NotifyDelegate<Document>> m_GetDocumentsAsync;
         Action<NotifyDelegate<Contact>> m_GetContactsAsync;
 
@@ -126,19 +127,31 @@ namespace UILibrary
             RefreshContacts();
         }
 
+        /// <summary>Items of a load that a newer one has replaced are left out, so a list never holds one twice.</summary>
         void RefreshDocuments()
         {
+            int load;
+            lock (m_Contacts) load = ++m_DocumentsLoad;
             m_TS_UI.Invoke(m_Tree.m_TreeView.Nodes.Clear);
-            m_GetDocumentsAsync(doc => m_TS_UI.Invoke(() => m_Tree.AddDocument(doc, m_LocalView.DocumentType())));
+            m_GetDocumentsAsync(doc => m_TS_UI.Invoke(() =>
+            {
+                lock (m_Contacts) if (load == m_DocumentsLoad) m_Tree.AddDocument(doc, m_LocalView.DocumentType());
+            }));
         }
 
         void RefreshContacts()
         {
+            int load;
+            lock (m_Contacts) load = ++m_ContactsLoad;
             m_TS_UI.Invoke(() => { m_Contacts.Clear(); ContactListBox.Items.Clear(); });
             m_GetContactsAsync(contact => m_TS_UI.Invoke(() =>
             {
-                m_Contacts.Add(contact);
-                ContactListBox.Items.Add(contact.Title + " (" + contact.Email + ")");
+                lock (m_Contacts)
+                    if (load == m_ContactsLoad)
+                    {
+                        m_Contacts.Add(contact);
+                        ContactListBox.Items.Add(contact.Title + " (" + contact.Email + ")");
+                    }
             }));
         }
 
@@ -295,7 +308,7 @@ namespace UILibrary
             }
             TreeNode[] parents = doc.ParentFolders.Count > 0 ? m_TreeView.Nodes.Find(doc.ParentFolders[0], true) : new TreeNode[0];
             TreeNodeCollection nodes = parents.Length > 0 ? parents[0].Nodes : m_TreeView.Nodes;
-            nodes.Add(doc.ResourceId, doc.Title).Tag = doc;
+            nodes.Add(new TreeNode(doc.Title) { Name = doc.ResourceId, Tag = doc });
         }
     }
 
