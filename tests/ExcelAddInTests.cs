@@ -124,6 +124,7 @@ public class ExcelAddInTests : IClassFixture<ExcelHost>
             var theirs = new Excel.Application().Workbooks.Open(other);
             Cell(theirs, 1, 1).Value2 = "server";
             Cell(theirs, row, 1).Value2 = "server only";
+            Cell(theirs, 20 + row, 41).Value2 = "server far";
             theirs.Save();
             Env.ChangeInCloud(user, Pane.m_LocalView.m_DocInfo.m_RemoteId, other);
             Cell(wb, 1, 1).Value2 = "client";
@@ -131,7 +132,8 @@ public class ExcelAddInTests : IClassFixture<ExcelHost>
             var asked = Env.Answer(Env.Press(answer));
             Pane.Update_Click(null, null);
             Assert.Contains("changed in the cloud", asked.Result);
-            Assert.Equal(new object[] { a1, "server only", "client only" }, new[] { 1, row, 3 }.Select(r => Cell(wb, r, 1).Value2));
+            Assert.Equal(new object[] { a1, "server only", "client only", "server far" },
+                new[] { (1, 1), (row, 1), (3, 1), (20 + row, 41) }.Select(c => Cell(wb, c.Item1, c.Item2).Value2));
         }
     }
 

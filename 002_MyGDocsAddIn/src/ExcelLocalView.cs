@@ -235,12 +235,13 @@ namespace MyGDocsAddIn
                     localSheet = localWb.Sheets.Add(Type.Missing, localWb.Sheets[i - 1], Type.Missing, Type.Missing) as Microsoft.Office.Interop.Excel.Worksheet; 
                     //there are sheets added to the serverCopy. Add a new in the local workbook
                 }
-                //foreach local row, check if there are any local cell being modified
+                //foreach cell up to the last one the server copy uses, check if there are any local cell being modified
                 int localRows = localSheet.Cells.Rows.Count;
                 int localColumns = localSheet.Cells.Columns.Count;
-                for (int k = 1; k <= 20; k++)
+                Microsoft.Office.Interop.Excel.Range serverUsed = serverSheet.UsedRange;
+                for (int k = 1; k < serverUsed.Row + serverUsed.Rows.Count; k++)
                 {
-                    for (int j = 1; j <= 40; j++)
+                    for (int j = 1; j < serverUsed.Column + serverUsed.Columns.Count; j++)
                     {
                         Microsoft.Office.Interop.Excel.Range deltaServerCell = localSheet.Cells[k, j] as Microsoft.Office.Interop.Excel.Range;
                         Microsoft.Office.Interop.Excel.Range serverSheetCell = serverSheet.Cells[k, j] as Microsoft.Office.Interop.Excel.Range;
@@ -428,7 +429,7 @@ namespace MyGDocsAddIn
                      m_App.DisplayAlerts = false;
                      string tempDoc = docPath + Guid.NewGuid().ToString() + ".xls";
                      FileInfo fi = new FileInfo(docPath);
-                     fi.MoveTo(tempDoc);
+                     fi = fi.CopyTo(tempDoc);
                      Workbook m_Wb = m_App.Workbooks.Open(tempDoc, missing,
                         missing,
                         missing,
@@ -477,7 +478,7 @@ namespace MyGDocsAddIn
                 Microsoft.Office.Interop.Excel.Range m_range = m_App.ActiveCell;
                 if (m_range == null)
                 {
-                    m_range = ((Worksheet)m_Wb.ActiveSheet).Cells[0, 0] as Microsoft.Office.Interop.Excel.Range;                  
+                    m_range = ((Worksheet)m_Wb.ActiveSheet).Cells[1, 1] as Microsoft.Office.Interop.Excel.Range;                  
                 }
                 int row = m_range.Cells.Row;
                 int column = m_range.Cells.Column;
@@ -489,8 +490,9 @@ namespace MyGDocsAddIn
                 object address = (object)results[2];
                 m_range.Hyperlinks.Add(m_range, results[2], Type.Missing, Type.Missing, address);
              }
-            catch (Exception)
+            catch (Exception e)
             {
+                TraceWrapper.LogException("InsertSearchResult error: " + e.Message, e);
             }
         }
 

@@ -29,6 +29,7 @@ namespace OfficeInCloudWord2007
         {            
             UILibrary.AboutBox HelpWindow = new UILibrary.AboutBox(System.Reflection.Assembly.GetExecutingAssembly());            
             HelpWindow.ShowDialog();
+            HelpWindow.Dispose();
         }
 
         public void button1_Click(object sender, RibbonControlEventArgs e)

@@ -613,9 +613,9 @@ namespace OfficeInCloudWord2007
                     string tmpFilePath = docPath + Guid.NewGuid().ToString() + ".doc";
 
                     FileInfo finfo = new FileInfo(docPath);
-                    // MoveTo repoints finfo at the new path, so the Delete below removes the
-                    // moved-aside copy, not the converted file.
-                    finfo.MoveTo(tmpFilePath);
+                    // finfo now points at the copy, so the Delete below removes it, not the
+                    // converted file, and a failure below leaves the file at docPath.
+                    finfo = finfo.CopyTo(tmpFilePath);
 
                     object fileName = tmpFilePath;
                     Document doc = m_App.Documents.Open(ref fileName, ref missing, ref missing,
@@ -633,7 +633,7 @@ namespace OfficeInCloudWord2007
                     object saveChang = WdSaveOptions.wdSaveChanges;
                     object routeDocument = false;
                     // After SaveAs the document's path is docPath, so saving on close writes
-                    // there, not to the moved-aside copy.
+                    // there, not to the copy.
                     doc.Close(ref saveChang, ref missing, ref routeDocument);
 
                     finfo.Delete();

@@ -128,21 +128,39 @@ namespace Microsoft.Office.Interop.Excel
     {
         internal readonly Dictionary<(int, int), object> m_Cells = new Dictionary<(int, int), object>();
         public Range Cells => new Range(this, 1, 1);
+
+        /// <summary>From the first to the last row and column that hold a value; A1 on an empty sheet.</summary>
+        public Range UsedRange
+        {
+            get
+            {
+                var used = m_Cells.Where(c => c.Value != null).Select(c => c.Key).ToList();
+                if (used.Count == 0)
+                    return new Range(this, 1, 1);
+                int top = used.Min(c => c.Item1), left = used.Min(c => c.Item2);
+                return new Range(this, top, left, used.Max(c => c.Item1) - top + 1, used.Max(c => c.Item2) - left + 1);
+            }
+        }
         public Hyperlinks Hyperlinks { get; } = new Hyperlinks();
     }
 
-    /// <summary>A cell; as a sheet's Cells, indexed by row and column.</summary>
+    /// <summary>Rows by columns from a top left cell, whose value is the range's value; as a sheet's Cells, indexed by row and column.</summary>
     public class Range
     {
         readonly Worksheet m_Sheet;
-        internal Range(Worksheet sheet, int row, int column) { m_Sheet = sheet; Row = row; Column = column; }
+        readonly int m_Rows, m_Columns;
+
+        internal Range(Worksheet sheet, int row, int column, int rows = 1, int columns = 1)
+        {
+            m_Sheet = sheet; Row = row; Column = column; m_Rows = rows; m_Columns = columns;
+        }
 
         public int Row { get; }
         public int Column { get; }
         public Range Cells => this;
-        public Range Rows => this;
-        public Range Columns => this;
-        public int Count => 1;
+        public Range Rows => new Range(m_Sheet, Row, Column, m_Rows, 1);
+        public Range Columns => new Range(m_Sheet, Row, Column, 1, m_Columns);
+        public int Count => m_Rows * m_Columns;
         public bool AllowEdit => true;
         public Hyperlinks Hyperlinks => m_Sheet.Hyperlinks;
 

@@ -84,8 +84,14 @@ namespace Utilities
         /// <summary>Copies content into target and closes target.</summary>
         public static void DoSaveContent(Stream target, Stream content)
         {
-            content.CopyTo(target);
-            target.Close();
+            try
+            {
+                content.CopyTo(target);
+            }
+            finally
+            {
+                target.Close();
+            }
         }
     }
 
