@@ -129,22 +129,19 @@ namespace Microsoft.Office.Interop.Excel
         internal readonly Dictionary<(int, int), object> m_Cells = new Dictionary<(int, int), object>();
         public Range Cells => new Range(this, 1, 1);
 
-        /// <summary>From the first to the last row and column that hold a value; A1 on an empty sheet.</summary>
+        /// <summary>From A1 to the last row and column that hold a value.</summary>
         public Range UsedRange
         {
             get
             {
-                var used = m_Cells.Where(c => c.Value != null).Select(c => c.Key).ToList();
-                if (used.Count == 0)
-                    return new Range(this, 1, 1);
-                int top = used.Min(c => c.Item1), left = used.Min(c => c.Item2);
-                return new Range(this, top, left, used.Max(c => c.Item1) - top + 1, used.Max(c => c.Item2) - left + 1);
+                var used = m_Cells.Where(c => c.Value != null).Select(c => c.Key).DefaultIfEmpty((1, 1)).ToList();
+                return new Range(this, 1, 1, used.Max(c => c.Item1), used.Max(c => c.Item2));
             }
         }
         public Hyperlinks Hyperlinks { get; } = new Hyperlinks();
     }
 
-    /// <summary>Rows by columns from a top left cell, whose value is the range's value; as a sheet's Cells, indexed by row and column.</summary>
+    /// <summary>Rows by columns from a top left cell, which holds the value; as a sheet's Cells, indexed by row and column.</summary>
     public class Range
     {
         readonly Worksheet m_Sheet;

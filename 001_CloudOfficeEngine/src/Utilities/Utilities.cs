@@ -84,13 +84,9 @@ namespace Utilities
         /// <summary>Copies content into target and closes target.</summary>
         public static void DoSaveContent(Stream target, Stream content)
         {
-            try
+            using (target)
             {
                 content.CopyTo(target);
-            }
-            finally
-            {
-                target.Close();
             }
         }
     }
