@@ -16,7 +16,7 @@ namespace MyGDocsAddIn
 {
     public class ExcelLocalView : ILocalView
     {
-        private bool isLogggedIn;
+        private bool isLoggedIn;
         public Microsoft.Office.Interop.Excel.Application m_App;
 
         #region Iface Methods
@@ -42,7 +42,7 @@ namespace MyGDocsAddIn
             m_App = App;
             m_DocInfo = null;
             m_dbOperations = dbOperations;
-            isLogggedIn = false;
+            isLoggedIn = false;
         }
 
         public override string GetDocumentPath()
@@ -61,7 +61,7 @@ namespace MyGDocsAddIn
             {
                 Login(this, cred);
             }
-            isLogggedIn = true;
+            isLoggedIn = true;
         }
 
         public override void DoDownloadDocument(DownloadInfo info)
@@ -161,9 +161,9 @@ namespace MyGDocsAddIn
             Google.Documents.Document.DownloadType type = Google.Documents.Document.DownloadType.xls;
             DataType.DownloadInfo info = new DataType.DownloadInfo(dt, type);
             DownloadDocument(this, info);
-            Workbook m_Wb = m_App.ActiveWorkbook;
+            Workbook localWb = m_App.ActiveWorkbook;
             
-            string serverCopyName = m_Wb.FullName + "_tmp.xls";
+            string serverCopyName = localWb.FullName + "_tmp.xls";
             
             //save server local version to a temp file;
             FileInfo fInfo = new FileInfo(serverCopyName);
@@ -190,8 +190,8 @@ namespace MyGDocsAddIn
                     {
                         w.Visible = false;
                     }
-            MergeContent(m_Wb, serverDocument, winner);
-            m_Wb.Save();
+            MergeContent(localWb, serverDocument, winner);
+            localWb.Save();
             serverDocument.Close(false, missing, missing); //don't save changes applied to the temp file.
             //delete temp file
             fInfo.Delete();
@@ -243,13 +243,13 @@ namespace MyGDocsAddIn
                 {
                     for (int j = 1; j < serverUsed.Column + serverUsed.Columns.Count; j++)
                     {
-                        Microsoft.Office.Interop.Excel.Range deltaServerCell = localSheet.Cells[k, j] as Microsoft.Office.Interop.Excel.Range;
+                        Microsoft.Office.Interop.Excel.Range localSheetCell = localSheet.Cells[k, j] as Microsoft.Office.Interop.Excel.Range;
                         Microsoft.Office.Interop.Excel.Range serverSheetCell = serverSheet.Cells[k, j] as Microsoft.Office.Interop.Excel.Range;
                         //if some value is in the server cell and the local cell can be edited
                         if (serverSheetCell.Value2 != null && String.Compare(serverSheetCell.Value2.ToString(), "") != 0
-                            && deltaServerCell.AllowEdit == true)
+                            && localSheetCell.AllowEdit == true)
                             {//merge values to the local copy operation step by step
-                                localSheet.Cells[k, j] = applyWinnerChoice(deltaServerCell, serverSheetCell, winner);
+                                localSheet.Cells[k, j] = applyWinnerChoice(localSheetCell, serverSheetCell, winner);
                         }
                     }
                 }
@@ -416,7 +416,7 @@ namespace MyGDocsAddIn
 
         public override bool IsLoggedIn()
         {
-            return isLogggedIn;
+            return isLoggedIn;
         }
 
         public override void CastContentToExtension(string docPath, Google.Documents.Document.DownloadType type)
@@ -430,7 +430,7 @@ namespace MyGDocsAddIn
                      string tempDoc = docPath + Guid.NewGuid().ToString() + ".xls";
                      FileInfo fi = new FileInfo(docPath);
                      fi = fi.CopyTo(tempDoc);
-                     Workbook m_Wb = m_App.Workbooks.Open(tempDoc, missing,
+                     Workbook workbook = m_App.Workbooks.Open(tempDoc, missing,
                         missing,
                         missing,
                         missing,
@@ -444,7 +444,7 @@ namespace MyGDocsAddIn
                         missing,
                         missing,
                         missing);
-                     m_Wb.SaveAs(docPath,
+                     workbook.SaveAs(docPath,
                         Microsoft.Office.Interop.Excel.XlFileFormat.xlWorkbookDefault,
                         missing,
                         missing,
@@ -456,7 +456,7 @@ namespace MyGDocsAddIn
                         missing,
                         missing,
                         missing);
-                     m_Wb.Close(true, missing, false);
+                     workbook.Close(true, missing, false);
                      fi.Delete();
                  }
                  catch (System.Exception e)
@@ -474,21 +474,21 @@ namespace MyGDocsAddIn
         {
             try
             {
-                Workbook m_Wb = m_App.ActiveWorkbook;
-                Microsoft.Office.Interop.Excel.Range m_range = m_App.ActiveCell;
-                if (m_range == null)
+                Workbook workbook = m_App.ActiveWorkbook;
+                Microsoft.Office.Interop.Excel.Range range = m_App.ActiveCell;
+                if (range == null)
                 {
-                    m_range = ((Worksheet)m_Wb.ActiveSheet).Cells[1, 1] as Microsoft.Office.Interop.Excel.Range;                  
+                    range = ((Worksheet)workbook.ActiveSheet).Cells[1, 1] as Microsoft.Office.Interop.Excel.Range;                  
                 }
-                int row = m_range.Cells.Row;
-                int column = m_range.Cells.Column;
-                m_range.Cells.Value2 = "Title: " + results[0];
-                m_range = ((Worksheet)m_Wb.ActiveSheet).Cells[row + 1, column] as Microsoft.Office.Interop.Excel.Range;
-                m_range.Cells.Value2 = "Description: " + results[1];
-                m_range = ((Worksheet)m_Wb.ActiveSheet).Cells[row + 2, column] as Microsoft.Office.Interop.Excel.Range;
+                int row = range.Cells.Row;
+                int column = range.Cells.Column;
+                range.Cells.Value2 = "Title: " + results[0];
+                range = ((Worksheet)workbook.ActiveSheet).Cells[row + 1, column] as Microsoft.Office.Interop.Excel.Range;
+                range.Cells.Value2 = "Description: " + results[1];
+                range = ((Worksheet)workbook.ActiveSheet).Cells[row + 2, column] as Microsoft.Office.Interop.Excel.Range;
 
                 object address = (object)results[2];
-                m_range.Hyperlinks.Add(m_range, results[2], Type.Missing, Type.Missing, address);
+                range.Hyperlinks.Add(range, results[2], Type.Missing, Type.Missing, address);
              }
             catch (Exception e)
             {

@@ -245,7 +245,7 @@ namespace OfficeInCloudWord2007
         {
             // Alerts are silenced so SaveAs and Save never stop on a prompt. The finally block
             // restores the user's level even when saving throws.
-            WdAlertLevel tmp = m_App.DisplayAlerts;
+            WdAlertLevel alertLevel = m_App.DisplayAlerts;
             try
             {
                 m_App.DisplayAlerts = WdAlertLevel.wdAlertsNone;
@@ -270,7 +270,7 @@ namespace OfficeInCloudWord2007
             }
             finally
             {
-                m_App.DisplayAlerts = tmp;                
+                m_App.DisplayAlerts = alertLevel;                
             }
             
  
@@ -297,15 +297,15 @@ namespace OfficeInCloudWord2007
 
         /// <summary>
         /// DownloadDocument is raised without a null check, so a handler must be subscribed. The
-        /// server copy is then read from m_DownInfo.m_Stream.
+        /// server copy is then read from downInfo.m_Stream.
         /// </summary>
         public override void Merge(Google.Documents.Document dt, CollisionWinner winner)
         {
             Google.Documents.Document.DownloadType type = Google.Documents.Document.DownloadType.doc;
-            DownloadInfo m_DownInfo = new DownloadInfo(dt, type);
+            DownloadInfo downInfo = new DownloadInfo(dt, type);
 
             
-            e_DownloadDocument(this, m_DownInfo); 
+            e_DownloadDocument(this, downInfo); 
 
             Document document = m_App.ActiveDocument;                        
             // The server copy is written next to the document. For example, "C:\a\R.docx" gives
@@ -315,7 +315,7 @@ namespace OfficeInCloudWord2007
             FileInfo finfo = new FileInfo(serverCopyPath);
             FileStream fstream = finfo.Open(FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
             //Save the 'temporary' file.
-            CommonOperations.DoSaveContent(fstream, m_DownInfo.m_Stream);
+            CommonOperations.DoSaveContent(fstream, downInfo.m_Stream);
 
             MergeContent(serverCopyPath);
 
@@ -331,12 +331,12 @@ namespace OfficeInCloudWord2007
         /// </summary>
         void MergeContent(string serverCopyPath)
         {
-            object PrivateOptions = WdMergeTarget.wdMergeTargetCurrent;
+            object MergeTarget = WdMergeTarget.wdMergeTargetCurrent;
             object DetectFormatChanges = true;
             object UseFormattingFrom = WdUseFormattingFrom.wdFormattingFromCurrent;
             object AddToRecentFiles = true;
 
-            m_App.ActiveDocument.Merge(serverCopyPath, ref PrivateOptions, ref DetectFormatChanges, ref UseFormattingFrom, ref AddToRecentFiles);
+            m_App.ActiveDocument.Merge(serverCopyPath, ref MergeTarget, ref DetectFormatChanges, ref UseFormattingFrom, ref AddToRecentFiles);
             m_App.ActiveDocument.Save();
         }
 
@@ -602,7 +602,7 @@ namespace OfficeInCloudWord2007
                 docPath.EndsWith(".docx"))
             {
                 //we use this to avoid the save dialog
-                WdAlertLevel tmp = m_App.DisplayAlerts;
+                WdAlertLevel alertLevel = m_App.DisplayAlerts;
                 try
                 {
                     m_App.DisplayAlerts = WdAlertLevel.wdAlertsNone;
@@ -630,11 +630,11 @@ namespace OfficeInCloudWord2007
                     doc.SaveAs(ref fName, ref wdFormat, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
                         ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 
-                    object saveChang = WdSaveOptions.wdSaveChanges;
+                    object saveChanges = WdSaveOptions.wdSaveChanges;
                     object routeDocument = false;
                     // After SaveAs the document's path is docPath, so saving on close writes
                     // there, not to the copy.
-                    doc.Close(ref saveChang, ref missing, ref routeDocument);
+                    doc.Close(ref saveChanges, ref missing, ref routeDocument);
 
                     finfo.Delete();
                 }
@@ -645,7 +645,7 @@ namespace OfficeInCloudWord2007
                 }
                 finally
                 {
-                    m_App.DisplayAlerts = tmp;
+                    m_App.DisplayAlerts = alertLevel;
                 }
                
             }
