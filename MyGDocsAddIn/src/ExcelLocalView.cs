@@ -112,10 +112,8 @@ namespace MyGDocsAddIn
             {
                 m_App.DisplayAlerts = false;
                 string docPath = m_App.ActiveWorkbook.FullName;
-                string docName = m_App.ActiveWorkbook.Name;
                 if (!System.IO.Path.IsPathRooted(docPath))
                 {
-                    docName = m_App.ActiveWorkbook.Name;
                     m_App.ActiveWorkbook.SaveAs(Utilities.Path.documentPath + "\\" + m_App.ActiveWorkbook.FullName, 
                         m_App.ActiveWorkbook.FileFormat, 
                         missing, 
@@ -236,8 +234,6 @@ namespace MyGDocsAddIn
                     //there are sheets added to the serverCopy. Add a new in the local workbook
                 }
                 //foreach cell up to the last one the server copy uses, check if there are any local cell being modified
-                int localRows = localSheet.Cells.Rows.Count;
-                int localColumns = localSheet.Cells.Columns.Count;
                 Microsoft.Office.Interop.Excel.Range serverUsed = serverSheet.UsedRange;
                 for (int k = 1; k < serverUsed.Row + serverUsed.Rows.Count; k++)
                 {
@@ -487,8 +483,7 @@ namespace MyGDocsAddIn
                 range.Cells.Value2 = "Description: " + results[1];
                 range = ((Worksheet)workbook.ActiveSheet).Cells[row + 2, column] as Microsoft.Office.Interop.Excel.Range;
 
-                object address = (object)results[2];
-                range.Hyperlinks.Add(range, results[2], Type.Missing, Type.Missing, address);
+                range.Hyperlinks.Add(range, results[2], Type.Missing, Type.Missing, results[2]);
              }
             catch (Exception e)
             {

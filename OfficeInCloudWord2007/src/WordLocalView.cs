@@ -167,8 +167,7 @@ namespace OfficeInCloudWord2007
  
         public override string GetDocumentPath() {
             
-            Document document = m_App.ActiveDocument;
-            return document.FullName;
+            return m_App.ActiveDocument.FullName;
         }
 
         public override string GetDocumentName()
@@ -251,7 +250,6 @@ namespace OfficeInCloudWord2007
                 m_App.DisplayAlerts = WdAlertLevel.wdAlertsNone;
                 
                 string currentFullPath = m_App.ActiveDocument.FullName;
-                string currentFileName = m_App.ActiveDocument.Name;
                 
                 // A document that was never saved has a bare FullName such as "Document1". It is
                 // saved as documentPath + "\Document1" in Word's default format.
@@ -466,9 +464,8 @@ namespace OfficeInCloudWord2007
             object fileName = filePath;
             object readOnly = false;
             object isVisible = true;
-            object Missing = System.Reflection.Missing.Value;
             try{
-                Document document = m_App.Documents.Open(ref fileName, ref Missing, ref readOnly, ref Missing, ref Missing, ref Missing, ref Missing, ref Missing, ref Missing, ref Missing, ref Missing, ref isVisible, ref Missing, ref Missing, ref Missing, ref Missing);
+                Document document = m_App.Documents.Open(ref fileName, ref missing, ref readOnly, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref isVisible, ref missing, ref missing, ref missing, ref missing);
                 document.Save();
 
                 document.Activate();

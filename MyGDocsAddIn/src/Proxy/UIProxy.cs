@@ -28,8 +28,7 @@ namespace MyGDocsAddIn.Proxy
 
         public static UIProxy GetRemoteInstance()
         {
-            Object foo = Activator.GetObject(typeof(UIProxy), "tcp://localhost:9999/UIProxy");
-            return foo as UIProxy;
+            return Activator.GetObject(typeof(UIProxy), "tcp://localhost:9999/UIProxy") as UIProxy;
         }
 
         public void DoUILogin()
